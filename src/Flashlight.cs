@@ -20,7 +20,10 @@ public class Flashlight : Weapon, Helper.IFireable
 
         // Values above the array length leave the light off.
         if (startLightMode != 0 && startLightMode <= lightModes.Length)
+        {
             lightModes[startLightMode - 1].SetActive(true);
+            currLightMode = startLightMode;
+        }
     }
 
     public void Fire(bool isOnKeyDown)

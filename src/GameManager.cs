@@ -11,8 +11,11 @@ public class GameManager : MonoBehaviour
     public Player playerAlice;
     public GameObject mainCam;
     public CameraFollowController camFollow;
+    Vector3 greggStart, aliceStart;
     void Start()
     {
+        greggStart = playerGregg.transform.position;
+        aliceStart = playerAlice.transform.position;
         menu.SetActive(false);
         // Locks the cursor during play; MenuChangeState frees it while the menu is open.
         Cursor.lockState = CursorLockMode.Locked;
@@ -45,7 +48,9 @@ public class GameManager : MonoBehaviour
     }
     public void LastCheckpoint()
     {
-
+        // The only checkpoint is where both heroes stood when the level started.
+        playerGregg.transform.position = greggStart;
+        playerAlice.transform.position = aliceStart;
     }
 
     /// <summary>

@@ -20,7 +20,6 @@ namespace UnityEngine {
             return (float)(Math.Acos(Math.Clamp(cos, -1, 1)) * 180 / Math.PI);
         }
         public static Vector2 ClampMagnitude(Vector2 v, float max) => v.magnitude > max ? v.normalized * max : v;
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3 {
@@ -48,7 +47,8 @@ namespace UnityEngine {
             currentVelocity = (currentVelocity - k * w) * e;
             return target + (d + k) * e;
         }
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
+        // Rounded first, so that a tiny negative value does not read -0.00.
+        public override string ToString() => $"({Math.Round(x, 2) + 0.0:0.00}, {Math.Round(y, 2) + 0.0:0.00})";
     }
 
     /// <summary>A rotation about z only, kept as its angle in degrees.</summary>

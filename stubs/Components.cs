@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
     public enum KeyCode {
-        None, Tab, Space, Return, RightControl, UpArrow, DownArrow, RightArrow, LeftArrow,
+        None, Tab, Space, RightControl, UpArrow, DownArrow, RightArrow, LeftArrow,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha7, Alpha8, Alpha9,
         A, C, D, E, F, K, L, M, N, Q, S, W
     }

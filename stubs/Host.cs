@@ -34,7 +34,7 @@ namespace UnityEngine {
 
         static void Load(int index) {
             foreach (GameObject g in objects.ToList())
-                Remove(g);
+                Remove(g, false);
             doomed.Clear();
             pendingScene = -1;
             sceneIndex = index;
@@ -117,7 +117,7 @@ namespace UnityEngine {
 
         internal static void Destroy(Object target, float t) => doomed.Add((target, Time.time + t));
 
-        static void Remove(Object target) {
+        static void Remove(Object target, bool tell = true) {
             if (target.destroyed)
                 return;
             if (target is Component c) {
@@ -126,7 +126,7 @@ namespace UnityEngine {
                 return;
             }
             GameObject root = (GameObject)target;
-            if (!root.prefab && pendingScene < 0)
+            if (tell)
                 Events.Add("removed " + root.name);
             root.transform.parent?.children.Remove(root.transform);
             foreach (GameObject g in root.Tree().ToList()) {

@@ -18,9 +18,7 @@ public class Level {
     public Camera cam;
     public Transform background;
     public Health crate;
-    public Flashlight flashlight;
     public GameObject[] lights;
-    public Door lockedDoor, doorA, doorB, sceneDoor;
 
     /// <summary>Registers both scenes in build order and loads the first.</summary>
     public static void Start() => Host.Play(("Level1", () => Build("Level2")), ("Level2", () => Build("Level1")));
@@ -61,9 +59,9 @@ public class Level {
         LayerMask shootable = (1 << 0) | (1 << GroundLayer) | (1 << PlayerLayer);
         Pistol(fx, "AutoPistol", 1.5f, true, shootable);
         Pistol(fx, "SemiPistol", 2.2f, false, shootable);
-        l.flashlight = Weapon<Flashlight>("Flashlight", 2.9f, Helper.WeaponHoldAnimType.PistolF);
-        l.lights = new[] { Make("Light1", 0.3f, 0.25f, l.flashlight.transform), Make("Light2", 0.3f, 0.25f, l.flashlight.transform) };
-        Host.Set(l.flashlight, ("lightModes", l.lights), ("startLightMode", 1));
+        Flashlight flashlight = Weapon<Flashlight>("Flashlight", 2.9f, Helper.WeaponHoldAnimType.PistolF);
+        l.lights = new[] { Make("Light1", 0.3f, 0.25f, flashlight.transform), Make("Light2", 0.3f, 0.25f, flashlight.transform) };
+        Host.Set(flashlight, ("lightModes", l.lights), ("startLightMode", 1));
         Pistol(fx, "AutoPistol2", 3.6f, true, shootable);
         Pistol(fx, "SemiPistol2", 4.3f, false, shootable);
 
@@ -78,12 +76,10 @@ public class Level {
         l.crate = Host.Set(crate.AddComponent<Health>(), ("spawnOnDeath", debris));
         l.crate.OnDeathEvent = new UnityEvent();
 
-        l.lockedDoor = Door(l.gameManager, "LockedDoor", -7);
-        l.lockedDoor.isLocked = true;
-        l.doorA = Door(l.gameManager, "DoorA", -11);
-        l.doorB = Door(l.gameManager, "DoorB", 19, ("exitDoor", l.doorA), ("teleportsBothPlayers", true));
-        Host.Set(l.doorA, ("exitDoor", l.doorB));
-        l.sceneDoor = Door(l.gameManager, "SceneDoor", -15, ("isSceneChanger", true), ("sceneName", nextScene), ("requiresBoth", true), ("dist", 3f));
+        Door(l.gameManager, "LockedDoor", -7).isLocked = true;
+        Door doorA = Door(l.gameManager, "DoorA", -11);
+        Host.Set(doorA, ("exitDoor", Door(l.gameManager, "DoorB", 19, ("exitDoor", doorA), ("teleportsBothPlayers", true))));
+        Door(l.gameManager, "SceneDoor", -15, ("isSceneChanger", true), ("sceneName", nextScene), ("requiresBoth", true), ("dist", 3f));
 
         Host.Set(Box(Make("ForceZone", -20, 0), 2, 1, true).gameObject.AddComponent<ForceAdder>(), ("force", 300f), ("cycletime", 1f));
         Host.Set(Box(Make("Spikes", 24.5f, 0, null, GroundLayer), 1, 0.5f).gameObject.AddComponent<HurtZone>(), ("dmg", 5f), ("cycletime", 1f));

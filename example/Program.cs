@@ -40,8 +40,9 @@ public static class Program {
                 }
                 if (keys == null)
                     continue;
+                KeyCode[] held = keys.ToArray();
                 for (int i = 0; i < frames && !Host.QuitCalled; i++)
-                    Host.Frame(keys.ToArray());
+                    Host.Frame(held);
             }
             Console.Write(Describe());
         }

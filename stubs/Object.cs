@@ -130,10 +130,8 @@ namespace UnityEngine {
 
         public Vector3 position {
             get {
-                if (parent == null)
-                    return localPosition;
-                parent.Matrix(out float a, out float b, out float c, out float d, out Vector3 t);
-                return t + new Vector3(a * localPosition.x + c * localPosition.y, b * localPosition.x + d * localPosition.y, localPosition.z);
+                Matrix(out _, out _, out _, out _, out Vector3 t);
+                return t;
             }
             set {
                 if (parent == null) {

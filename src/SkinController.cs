@@ -17,7 +17,7 @@ public class SkinController : MonoBehaviour {
         spriteRenderer = GetComponent<SpriteRenderer>();
         StartCoroutine(RandomTick(randomTickTime));
     }
-    void DoStuff() {
+    void TryChangeSkin() {
         if (canChangeSkin) {
             foreach (skinChange change in possibleSkinChanges) {
                 // The integer Random.Range excludes 100, so rolls are 1..99 and a chance of 100
@@ -35,7 +35,7 @@ public class SkinController : MonoBehaviour {
 
     private IEnumerator RandomTick(float tickTime) {
         yield return new WaitForSeconds(tickTime);
-        DoStuff();
+        TryChangeSkin();
         // Each tick starts the next coroutine, so ticks keep coming for as long as the object
         // lives.
         StartCoroutine(RandomTick(tickTime));

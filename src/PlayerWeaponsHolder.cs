@@ -65,34 +65,34 @@ public class PlayerWeaponsHolder : MonoBehaviour
         // priority over switching or dropping.
         if (Input.GetKeyDown(fireKey))
         {
-            if (currWeapon is Helper.IFireable)
-                (currWeapon as Helper.IFireable).Fire(true);
+            if (currWeapon is Helper.IFireable fireable)
+                fireable.Fire(true);
         }
         else if (Input.GetKey(fireKey))
         {
-            if(currWeapon is Helper.IFireable)
-                (currWeapon as Helper.IFireable).Fire(false);
+            if(currWeapon is Helper.IFireable fireable)
+                fireable.Fire(false);
         }
         else if (Input.GetKeyDown(weapon1))
         {
             // Pressing the key of the weapon already held toggles back to bare hands.
             if (weaponsInHands.Count >= 1)
-                currWeapon = currWeapon == weaponsInHands[0] ? handsWeapon : weaponsInHands[0].GetComponent<Weapon>();
+                currWeapon = currWeapon == weaponsInHands[0] ? handsWeapon : weaponsInHands[0];
         }
         else if (Input.GetKeyDown(weapon2))
         {
             if (weaponsInHands.Count >= 2)
-                currWeapon = currWeapon == weaponsInHands[1] ? handsWeapon : weaponsInHands[1].GetComponent<Weapon>();
+                currWeapon = currWeapon == weaponsInHands[1] ? handsWeapon : weaponsInHands[1];
         }
         else if (Input.GetKeyDown(weapon3))
         {
             if (weaponsInHands.Count >= 3)
-                currWeapon = currWeapon == weaponsInHands[2] ? handsWeapon : weaponsInHands[2].GetComponent<Weapon>();
+                currWeapon = currWeapon == weaponsInHands[2] ? handsWeapon : weaponsInHands[2];
         }
         else if (Input.GetKeyDown(weapon4))
         {
             if (weaponsInHands.Count >= 4)
-                currWeapon = currWeapon == weaponsInHands[3] ? handsWeapon : weaponsInHands[3].GetComponent<Weapon>();
+                currWeapon = currWeapon == weaponsInHands[3] ? handsWeapon : weaponsInHands[3];
         }
         else if (Input.GetKeyDown(dropWeapon))
         {
@@ -200,10 +200,8 @@ public class PlayerWeaponsHolder : MonoBehaviour
         eulerAng.z += player.controller.m_FacingRight ? 0 : 180;
         weapon.transform.rotation = Quaternion.Euler(eulerAng);
 
-        if (weapon is Pistol)
+        if (weapon is Pistol p)
         {
-            Pistol p = weapon as Pistol;
-
             // Pistols aim from the holder's shooting transforms, not their own.
             p.shootingPoint = shootingPoint;
             p.shootingDir = shootingDir;

@@ -131,11 +131,11 @@ public class PlayerWeaponsHolder : MonoBehaviour
         currWeapon.enabled = false;
         weaponsInHands.Remove(currWeapon);
 
-        var dropWeapon = currWeapon;
+        var droppedWeapon = currWeapon;
         
         currWeapon = handsWeapon;
         // The setter just deactivated it; the dropped weapon must be visible in the world again.
-        dropWeapon.gameObject.SetActive(true);
+        droppedWeapon.gameObject.SetActive(true);
         
         if (rb != null)
         {

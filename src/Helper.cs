@@ -30,7 +30,7 @@ public static class Helper {
     /// </summary>
     public static RaycastHit2D FastRaycast(Transform start, Transform dir, float dist, LayerMask mask) {
         Vector2 dir2D = CalculateDir(start, dir);
-        return Physics2D.Raycast(new Vector2(start.position.x, start.position.y), new Vector2(dir2D.x, dir2D.y), dist, mask);
+        return Physics2D.Raycast(new Vector2(start.position.x, start.position.y), dir2D, dist, mask);
     }
     public static void PlayRandomSound(AudioSource audioSource, AudioClip[] clips) {
         // Guards against a null source or array, but an empty clips array still throws on the

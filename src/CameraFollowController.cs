@@ -29,32 +29,31 @@ public class CameraFollowController : MonoBehaviour
         Vector3 targetPos = new Vector3((gregg.position.x + alice.position.x) / 2, (gregg.position.y + alice.position.y) / 2, transform.position.z);
         // followSpeed is a per-frame lerp fraction, so the catch-up rate depends on frame rate;
         // 0.5 closes half the remaining gap each frame.
-        Vector3 pos = Vector3.Lerp(transform.position, targetPos, followSpeed);
-        transform.position = pos;
+        transform.position = Vector3.Lerp(transform.position, targetPos, followSpeed);
         //scale cam to players distance
-        float camScale1 = minCamScale * (Mathf.Abs(gregg.position.x - alice.position.x) / maxDeltaX);
+        float camScaleX = minCamScale * (Mathf.Abs(gregg.position.x - alice.position.x) / maxDeltaX);
         // Each axis gives the size needed for that spread, e.g. x apart 40 with maxDeltaX 20 and
         // minCamScale 10 gives 20.
-        float camScale2 = minCamScale * (Mathf.Abs(gregg.position.y - alice.position.y) / maxDeltaY);
+        float camScaleY = minCamScale * (Mathf.Abs(gregg.position.y - alice.position.y) / maxDeltaY);
         // Only the larger axis size is used, and it never drops below minCamScale.
-        if (camScale1 > camScale2)
+        if (camScaleX > camScaleY)
         {
-            if (camScale1 > minCamScale)
+            if (camScaleX > minCamScale)
             {
-                cam.orthographicSize = camScale1;
+                cam.orthographicSize = camScaleX;
                 // The background grows in proportion to the camera; dividing by 10 assumes
                 // minCamScale is 10, so a size of 20 with minBGScale 2 gives a scale of 4.
-                background.localScale = new Vector3((camScale1 * minBGScale) / 10, (camScale1 * minBGScale) / 10, 1);
+                background.localScale = new Vector3((camScaleX * minBGScale) / 10, (camScaleX * minBGScale) / 10, 1);
                 return;
             }
             cam.orthographicSize = minCamScale;
             background.localScale = Vector3.one * minBGScale;
             return;
         }
-        if (camScale2 > minCamScale)
+        if (camScaleY > minCamScale)
         {
-            cam.orthographicSize = camScale2;
-            background.localScale = new Vector3((camScale2 * minBGScale) / 10, (camScale2 * minBGScale) / 10, 1);
+            cam.orthographicSize = camScaleY;
+            background.localScale = new Vector3((camScaleY * minBGScale) / 10, (camScaleY * minBGScale) / 10, 1);
             return;
         }
         cam.orthographicSize = minCamScale;

@@ -48,12 +48,12 @@ public class Pistol: Weapon, Helper.IFireable
         if (weaponAnimator != null && weaponShoot != null)
             weaponAnimator.Play(weaponShoot[Random.Range(0, weaponShoot.Length)].name);
         
-        RaycastHit2D ray = Helper.FastRaycast(shootingPoint, shootingDir, dist, mask);
+        RaycastHit2D hit = Helper.FastRaycast(shootingPoint, shootingDir, dist, mask);
 
-        if (ray.collider != null)
+        if (hit.collider != null)
         {
-            Health h = ray.collider.gameObject.GetComponent<Health>();
-            Rigidbody2D rb = ray.collider.gameObject.GetComponent<Rigidbody2D>();
+            Health h = hit.collider.gameObject.GetComponent<Health>();
+            Rigidbody2D rb = hit.collider.gameObject.GetComponent<Rigidbody2D>();
 
             if (h != null)
             {
@@ -66,17 +66,17 @@ public class Pistol: Weapon, Helper.IFireable
                 Vector2 force = dir * impactForce;
                 
                 // Force is applied at the hit point, so off-centre hits also spin the body.
-                rb.AddForceAtPosition(force, ray.point);
+                rb.AddForceAtPosition(force, hit.point);
             }
             
             Vector3 rotationByCollisionNormal = Vector3.zero;
         
             // Rotates the effect so its up axis matches the surface normal; the sign picks
             // clockwise for normals pointing right, e.g. normal (1,0) gives -90.
-            rotationByCollisionNormal.z = Vector2.Angle(new Vector2(0, 1), ray.normal) *
-                                          (ray.normal.x >= 0 ? -1 : 1);
+            rotationByCollisionNormal.z = Vector2.Angle(new Vector2(0, 1), hit.normal) *
+                                          (hit.normal.x >= 0 ? -1 : 1);
 
-            GameObject hitEffectInstance = Instantiate(hitEffect, ray.point, Quaternion.Euler(rotationByCollisionNormal));
+            GameObject hitEffectInstance = Instantiate(hitEffect, hit.point, Quaternion.Euler(rotationByCollisionNormal));
         
             // Each effect is destroyed after clearEffectTime seconds so they don't pile up.
             Destroy(hitEffectInstance, clearEffectTime);

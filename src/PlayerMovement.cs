@@ -31,6 +31,10 @@ public class PlayerMovement : MonoBehaviour
 		{
 			horizontalMove = -runSpeed;
 		}
+		else
+		{
+			horizontalMove = 0;
+		}
 		// Jump and crouch keys are read in Update, because key-down events can fall between
 		// physics steps.
 		if (Input.GetKeyDown(i_jump))
@@ -50,9 +54,8 @@ public class PlayerMovement : MonoBehaviour
 	{
 		// Move our character
 		player.controller.Move(horizontalMove * Time.fixedDeltaTime, crouch, jump);
-		// Movement is cleared each step, so a key must be held for it to keep applying; crouch
-		// stays until the key is released.
-		horizontalMove = 0;
+		// Walking applies to every step while its key is held, jump only to the first step;
+		// crouch stays until the key is released.
 		jump = false;
 	}
 }
